@@ -1,0 +1,133 @@
+using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Spreadsheet;
+using NLog;
+using BelviTor.Properties;
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+
+
+namespace BelviTor.Backend
+{
+    /// <summary>
+    /// Loads the bundled spreadsheet once into a static table: first row holds language names as
+    /// columns, column 0 holds symbol names.
+    /// </summary>
+    public class HandleLanguage
+    {
+        private static Logger logger = LogManager.GetCurrentClassLogger();
+         private static DataTable dt;
+         
+        internal HandleLanguage()
+        {
+            logger.Trace("Reading Language Resources");
+            ReadExcel();
+        }
+        /// <summary>
+        /// Returns null when the symbol or language is missing. Row 0 and column 0 can never match,
+        /// since the check requires indexes above 0.
+        /// </summary>
+        internal string getSymbolText(string Symbol, string Language)
+        {
+            int rID = 0, cID = 0;
+            for (int i = 0; i < dt.Rows.Count; i++)
+            {
+                if (dt.Rows[i][0].ToString().Trim() == Symbol)
+                {
+                    rID = i;
+                    break;
+                }
+
+            }
+            for (int i = 0; i < dt.Columns.Count; i++)
+            {
+                if (dt.Columns[i].ToString().Trim() == Language)
+                {
+                    cID = i;
+                    break;
+                }
+            }
+
+            // Index 0 doubles as "not found", so the first data row and the symbol column itself
+            // are unreachable.
+            if (rID > 0 && cID > 0)
+            {
+                logger.Trace("Returned SymbolText for " + Symbol + " = " + dt.Rows[rID][cID].ToString());
+                return dt.Rows[rID][cID].ToString();
+
+            }
+            
+            logger.Trace("Returned SymbolText for " + Symbol + " = "); 
+
+            return null;
+        }
+
+
+        /// <summary>
+        /// Read the language resource file from Properties->Resource.resx
+        /// </summary>
+        private void ReadExcel()
+        {
+            MemoryStream stream = new MemoryStream(Resources.LangXL);
+            List<string> columns = new List<string>();
+             dt = new DataTable();
+
+            using (var spreadSheetDocument = SpreadsheetDocument.Open(stream, false))
+            {
+                // Only the first sheet is read.
+                Sheet sheet = spreadSheetDocument.WorkbookPart.Workbook.Sheets.GetFirstChild<Sheet>();
+                string relationshipId = sheet.Id.Value;
+                WorksheetPart worksheetPart = spreadSheetDocument.WorkbookPart.GetPartById(relationshipId) as WorksheetPart;
+                Worksheet workSheet = worksheetPart.Worksheet;
+                var sheetData = workSheet.GetFirstChild<SheetData>();
+                IEnumerable<Row> rows = sheetData.Descendants<Row>();
+                int count = 0;
+                foreach (Row row in rows)
+                {
+                    count++;
+                    // The first row becomes the column headers.
+                    if (count == 1)
+                        foreach (Cell cell in row.Descendants<Cell>())
+                        {
+                            string colname = GetCellValue(spreadSheetDocument, cell);
+                            columns.Add(colname);
+                            dt.Columns.Add(colname);
+                        }
+                    else
+                    {
+                        dt.Rows.Add();
+                        int i = 0;
+                        // Cells are placed by order, not by their cell reference, so an empty cell
+                        // that is skipped in the file shifts later values left.
+                        foreach (Cell cell in row.Descendants<Cell>())
+                        {
+                            dt.Rows[dt.Rows.Count - 1][i] = GetCellValue(spreadSheetDocument, cell);
+                            i++;
+                        }
+                    }                  
+
+                }
+            }
+        }
+        private static string GetCellValue(SpreadsheetDocument doc, Cell cell)
+        {
+            // Assumes every cell has a CellValue; a cell without one throws here.
+            var value = cell.CellValue.InnerText;
+            if (cell.DataType != null && cell.DataType.Value == CellValues.SharedString)
+            {
+                // Shared-string cells store an index into the shared string table instead of the
+                // text.
+                return doc.WorkbookPart.SharedStringTablePart.SharedStringTable.ChildElements[Int32.Parse(value)].InnerText;
+            }
+            else
+            {
+                return value;
+            }
+        }
+
+
+
+    }
+}

@@ -26,12 +26,12 @@ namespace BelviTor.Backend
             ReadExcel();
         }
         /// <summary>
-        /// Returns null when the symbol or language is missing. Row 0 and column 0 can never match,
-        /// since the check requires indexes above 0.
+        /// Returns null when the symbol or language is missing. Column 0 holds the symbols, so it
+        /// is never returned as a language.
         /// </summary>
         internal string getSymbolText(string Symbol, string Language)
         {
-            int rID = 0, cID = 0;
+            int rID = -1, cID = 0;
             for (int i = 0; i < dt.Rows.Count; i++)
             {
                 if (dt.Rows[i][0].ToString().Trim() == Symbol)
@@ -50,9 +50,8 @@ namespace BelviTor.Backend
                 }
             }
 
-            // Index 0 doubles as "not found", so the first data row and the symbol column itself
-            // are unreachable.
-            if (rID > 0 && cID > 0)
+            // A row index of -1 means "not found"; the first data row is row 0.
+            if (rID >= 0 && cID > 0)
             {
                 logger.Trace("Returned SymbolText for " + Symbol + " = " + dt.Rows[rID][cID].ToString());
                 return dt.Rows[rID][cID].ToString();

@@ -68,11 +68,12 @@ namespace BelviTor.ViewModels
         {
             SetupNlog();
             Hl = new HandleLanguage();
-            MainViewDemoVersionButtonContent = Hl.getSymbolText("MainViewDemoVersionButton", Language);
-            MainViewRegistrationButtonContent = Hl.getSymbolText("MainViewRegistrationButton", Language);
 
             logger.Debug("cmdline Args : {intArray}", cmdline);
             InitialiseBackend(cmdline);
+            // Read after InitialiseBackend, which sets Language from -LG.
+            MainViewDemoVersionButtonContent = Hl.getSymbolText("MainViewDemoVersionButton", Language);
+            MainViewRegistrationButtonContent = Hl.getSymbolText("MainViewRegistrationButton", Language);
         }
         #endregion
 

@@ -31,7 +31,7 @@ namespace BelviTor.ViewModels
         public static string LicenseTransferCode = null;
         private System.Timers.Timer aTimer;
         private static string StatusViewTitle { get; set; }
-       private static string ServerLinkText { get; set; }
+       internal static string ServerLinkText { get; set; }
         private static string StatusViewSubHeadingTextBlock { get; set; }
 
         private ViewModelBase _selectedViewModel;

@@ -109,7 +109,8 @@ namespace BelviTor.Tests
             get
             {
                 Dispatcher.UIThread.RunJobs();
-                return output.ToString().Trim() == "" ? null : output.ToString().Trim();
+                string line = output.ToString().Trim();
+                return line == "" ? null : line;
             }
         }
 

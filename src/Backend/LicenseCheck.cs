@@ -186,8 +186,9 @@ namespace BelviTor.Backend
         {
             try
             {
-                Directory.CreateDirectory(Folder(Allusers));
-                File.WriteAllText(Path.Combine(Folder(Allusers), Name), Text);
+                string folder = Folder(Allusers);
+                Directory.CreateDirectory(folder);
+                File.WriteAllText(Path.Combine(folder, Name), Text);
                 return true;
             }
             catch (Exception e)

@@ -89,8 +89,8 @@ namespace BelviTor.ViewModels
                             // view.
                             if ( MainWindowViewModel.LicChk.storeLicensekey(ManualActivationViewActCode,RegistrationViewModel.Registerforallusers))
                             {
-                                // ReturnString is not set here, so the closing handler writes the
-                                // demo string unless it was set elsewhere.
+                                // The caller gets the line of the licence just stored.
+                                MainWindowViewModel.ReturnString = MainWindowViewModel.LicChk.CheckLicence();
                                 MainWindowViewModel.CloseWindow();
                             }
                        }

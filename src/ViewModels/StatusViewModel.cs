@@ -88,6 +88,7 @@ namespace BelviTor.ViewModels
                     break;
                
                 case "StatusViewOk":
+                    MainWindowViewModel.ReturnString = MainWindowViewModel.LicChk.CheckLicence();
                     MainWindowViewModel.CloseWindow();
                     break;
 
@@ -285,7 +286,7 @@ namespace BelviTor.ViewModels
                     SVComps.ProgressBarValue = 80;
                     UpdateStatusView(SVComps);
                     // Final step: on both success and failure the right button becomes OK, which
-                    // just closes the window.
+                    // closes the window with the stored licence's line, or the demo line if none.
                     if (MainWindowViewModel.LicChk.storeLicensekey(LicenseTransferCode, RegistrationViewModel.Registerforallusers))
                     {
                         SVComps.ProgressBarValue = 0;

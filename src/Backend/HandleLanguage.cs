@@ -91,6 +91,8 @@ namespace BelviTor.Backend
                         foreach (Cell cell in row.Descendants<Cell>())
                         {
                             string colname = GetCellValue(spreadSheetDocument, cell);
+                            while (dt.Columns.Count < ColumnIndex(cell, dt.Columns.Count))
+                                dt.Columns.Add();
                             columns.Add(colname);
                             dt.Columns.Add(colname);
                         }
@@ -98,10 +100,11 @@ namespace BelviTor.Backend
                     {
                         dt.Rows.Add();
                         int i = 0;
-                        // Cells are placed by order, not by their cell reference, so an empty cell
-                        // that is skipped in the file shifts later values left.
+                        // Empty cells may be left out of the file, so each cell is placed by its
+                        // cell reference.
                         foreach (Cell cell in row.Descendants<Cell>())
                         {
+                            i = ColumnIndex(cell, i);
                             dt.Rows[dt.Rows.Count - 1][i] = GetCellValue(spreadSheetDocument, cell);
                             i++;
                         }
@@ -112,8 +115,8 @@ namespace BelviTor.Backend
         }
         private static string GetCellValue(SpreadsheetDocument doc, Cell cell)
         {
-            // Assumes every cell has a CellValue; a cell without one throws here.
-            var value = cell.CellValue.InnerText;
+            // An empty cell kept in the file has no CellValue.
+            var value = cell.CellValue?.InnerText ?? "";
             if (cell.DataType != null && cell.DataType.Value == CellValues.SharedString)
             {
                 // Shared-string cells store an index into the shared string table instead of the
@@ -124,6 +127,19 @@ namespace BelviTor.Backend
             {
                 return value;
             }
+        }
+        /// <summary>
+        /// The cell's column from its reference (B2 is column 1); a cell without a reference
+        /// takes the given next column.
+        /// </summary>
+        private static int ColumnIndex(Cell cell, int next)
+        {
+            if (cell.CellReference == null)
+                return next;
+            int index = 0;
+            foreach (char letter in cell.CellReference.Value.TakeWhile(char.IsLetter))
+                index = index * 26 + letter - 'A' + 1;
+            return index - 1;
         }
 
 

@@ -49,9 +49,9 @@ namespace BelviTor.Tests
         internal MainWindow Open(params string[] args)
         {
             Window = new MainWindow();
-            MainWindow.MNWNDW = new Window();
+            MainWindow.MnWindow = new Window();
             Dispatcher.UIThread.RunJobs();
-            MainWindow.MNWNDW = Window;
+            MainWindow.MnWindow = Window;
             MainWindowViewModel.ReturnString = null;
             MainWindowViewModel.Language = "Deutsch";
             RegistrationViewModel.RegistrationViewstaticLicensekey = "";

@@ -9,13 +9,13 @@ namespace BelviTor.Views
     {
         public static Button DemoverName;
         public static Button RegistrationName;
-        public static Window MNWNDW;
+        public static Window MnWindow;
         public MainWindow()
         {
             InitializeComponent();
             // FindControl looks up the XAML x:Name "MnWindow", which is this window itself, so
-            // MNWNDW refers to the most recently constructed MainWindow.
-            MNWNDW = this.FindControl<Window>("MnWindow");
+            // MnWindow refers to the most recently constructed MainWindow.
+            MnWindow = this.FindControl<Window>("MnWindow");
             var Arguments = System.Environment.GetCommandLineArgs();
             // The view model gets the raw command line, whose first entry is the program path.
             this.DataContext = new MainWindowViewModel(Arguments);
@@ -34,7 +34,7 @@ namespace BelviTor.Views
 
         internal static void CloseMainWindow()
         {
-            MNWNDW.Close();
+            MnWindow.Close();
         }
 
         internal static void EnableButtons(bool Isenabled)

@@ -70,7 +70,6 @@ namespace BelviTor.Backend
         private void ReadExcel()
         {
             MemoryStream stream = new MemoryStream(Resources.LangXL);
-            List<string> columns = new List<string>();
              dt = new DataTable();
 
             using (var spreadSheetDocument = SpreadsheetDocument.Open(stream, false))
@@ -93,7 +92,6 @@ namespace BelviTor.Backend
                             string colname = GetCellValue(spreadSheetDocument, cell);
                             while (dt.Columns.Count < ColumnIndex(cell, dt.Columns.Count))
                                 dt.Columns.Add();
-                            columns.Add(colname);
                             dt.Columns.Add(colname);
                         }
                     else

@@ -189,9 +189,9 @@ namespace BelviTor.ViewModels
                         SVComps.HotLineNo = MainWindowViewModel.Hl.getSymbolText("ManualActivationViewHotline", MainWindowViewModel.Language);
                         SVComps.Mail_IdHeader = MainWindowViewModel.Hl.getSymbolText("StatusViewMsgMailIdHeader", MainWindowViewModel.Language);
                         SVComps.Mail_Id = MainWindowViewModel.Hl.getSymbolText("StatusViewMsgMailId", MainWindowViewModel.Language);
-                        SVComps.LeftButtonContent = MainWindowViewModel.Hl.getSymbolText("StatusViewLeftButton", MainWindowViewModel.Language); ;
-                        SVComps.CentertButtonContent = MainWindowViewModel.Hl.getSymbolText("StatusViewCenterButton", MainWindowViewModel.Language); ;
-                        SVComps.RightButtonContent = MainWindowViewModel.Hl.getSymbolText("StatusViewRightButtonEdit", MainWindowViewModel.Language); ;
+                        SVComps.LeftButtonContent = MainWindowViewModel.Hl.getSymbolText("StatusViewLeftButton", MainWindowViewModel.Language);
+                        SVComps.CentertButtonContent = MainWindowViewModel.Hl.getSymbolText("StatusViewCenterButton", MainWindowViewModel.Language);
+                        SVComps.RightButtonContent = MainWindowViewModel.Hl.getSymbolText("StatusViewRightButtonEdit", MainWindowViewModel.Language);
                         UpdateStatusView(SVComps);
 
                     }
@@ -239,9 +239,9 @@ namespace BelviTor.ViewModels
                             SVComps.HotLineNo = MainWindowViewModel.Hl.getSymbolText("ManualActivationViewHotline", MainWindowViewModel.Language);
                             SVComps.Mail_IdHeader = MainWindowViewModel.Hl.getSymbolText("StatusViewMsgMailIdHeader", MainWindowViewModel.Language);
                             SVComps.Mail_Id = MainWindowViewModel.Hl.getSymbolText("StatusViewMsgMailId", MainWindowViewModel.Language);
-                            SVComps.LeftButtonContent = MainWindowViewModel.Hl.getSymbolText("StatusViewLeftButton", MainWindowViewModel.Language); ;
-                            SVComps.CentertButtonContent = MainWindowViewModel.Hl.getSymbolText("StatusViewCenterButton", MainWindowViewModel.Language); ;
-                            SVComps.RightButtonContent = MainWindowViewModel.Hl.getSymbolText("StatusViewRightButtonEdit", MainWindowViewModel.Language); ;
+                            SVComps.LeftButtonContent = MainWindowViewModel.Hl.getSymbolText("StatusViewLeftButton", MainWindowViewModel.Language);
+                            SVComps.CentertButtonContent = MainWindowViewModel.Hl.getSymbolText("StatusViewCenterButton", MainWindowViewModel.Language);
+                            SVComps.RightButtonContent = MainWindowViewModel.Hl.getSymbolText("StatusViewRightButtonEdit", MainWindowViewModel.Language);
 
                         }
                         else if (s.Contains("Codeerror"))
@@ -253,14 +253,14 @@ namespace BelviTor.ViewModels
                             SVComps.HotLineNo = MainWindowViewModel.Hl.getSymbolText("ManualActivationViewHotline", MainWindowViewModel.Language);
                             SVComps.Mail_IdHeader = MainWindowViewModel.Hl.getSymbolText("StatusViewMsgMailIdHeader", MainWindowViewModel.Language);
                             SVComps.Mail_Id = MainWindowViewModel.Hl.getSymbolText("StatusViewMsgMailId", MainWindowViewModel.Language);
-                            SVComps.LeftButtonContent = MainWindowViewModel.Hl.getSymbolText("StatusViewLeftButton", MainWindowViewModel.Language); ;
-                            SVComps.CentertButtonContent = MainWindowViewModel.Hl.getSymbolText("StatusViewCenterButton", MainWindowViewModel.Language); ;
-                            SVComps.RightButtonContent = MainWindowViewModel.Hl.getSymbolText("StatusViewRightButtonEdit", MainWindowViewModel.Language); ;
+                            SVComps.LeftButtonContent = MainWindowViewModel.Hl.getSymbolText("StatusViewLeftButton", MainWindowViewModel.Language);
+                            SVComps.CentertButtonContent = MainWindowViewModel.Hl.getSymbolText("StatusViewCenterButton", MainWindowViewModel.Language);
+                            SVComps.RightButtonContent = MainWindowViewModel.Hl.getSymbolText("StatusViewRightButtonEdit", MainWindowViewModel.Language);
 
                         }
                         else
                         {
-                            SVComps.Msg = MainWindowViewModel.Hl.getSymbolText("StatusViewMsgConnectionError", MainWindowViewModel.Language); ;
+                            SVComps.Msg = MainWindowViewModel.Hl.getSymbolText("StatusViewMsgConnectionError", MainWindowViewModel.Language);
                             // Clears the progress log so the connection-error view shows only the
                             // message and the manual-activation button.
                             SVComps.statusUpdate = null;
@@ -309,7 +309,6 @@ namespace BelviTor.ViewModels
                         SVComps.ProgressBarValue = 0;
                         SVComps.MsgHeader = MainWindowViewModel.Hl.getSymbolText("StatusViewMsgHeader", MainWindowViewModel.Language);
                         SVComps.Msg = MainWindowViewModel.Hl.getSymbolText("StatusViewMsgLicFileNotSavedError", MainWindowViewModel.Language);
-                        SVComps.HotLineHeader = null;
                         SVComps.HotLineHeader = null;
                         SVComps.HotLineNo = null;
                         SVComps.Mail_IdHeader = null;
